@@ -1,0 +1,72 @@
+using System;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
+
+namespace TinyChat
+{
+    public class Connection
+    {
+        private UdpClient sender;
+        private UdpClient listener;
+
+        public enum eConnectionStatus { eNotConnected, eConnected, eConnectionFailed }
+        public enum eListeningStatus { eNotListening, eLIstening }
+
+        public Connection()
+        {
+            sender = new UdpClient();
+        }
+
+        public void Connect(UdpClient sender)
+        {
+            sender.Connect(IPAddress.Broadcast, ServerPort);
+        }
+
+        public void SetListener(int port)
+        {
+            listener = new UdpClient(port);
+            listener.Client.ReceiveTimeout = 1000;
+        }
+
+        public async Task<UdpReceiveResult> Listen(int port)
+        {
+            try
+            {
+                UdpReceiveResult data = await listener.ReceiveAsync();
+                return data;
+            }
+            catch (System.Net.Sockets.SocketException)
+            {
+                listener.Close();
+                throw;
+            }
+        }
+
+        // Connection via un client
+        public void Connect()
+        {
+            String address = IPAddress.Broadcast.ToString();
+            sender.Connect(address, ServerPort);
+        }
+
+        // Envoi d'un message
+        public void SendMessage(string messageText)
+        {
+            byte[] data = Encoding.Default.GetBytes(messageText);
+            sender.Send(data, data.Length);
+        }
+
+        public void CloseConnection()
+        {
+            listener.Close();
+        }
+
+        // Adresse ip sur laquelle se connecter
+        public string ServerAdress { get; set; }
+
+        // Port UDP sur lequel se connecter
+        public int ServerPort { get; set; }
+    }
+}
