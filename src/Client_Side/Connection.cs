@@ -17,6 +17,7 @@ namespace TinyChat
         public Connection()
         {
             sender = new UdpClient();
+            ServerAdress = Environment.GetEnvironmentVariable("TINYCHAT_SERVER_ADRESS") ?? IPAddress.Broadcast.ToString();
         }
 
         public void Connect(UdpClient sender)
@@ -47,8 +48,7 @@ namespace TinyChat
         // Connection via un client
         public void Connect()
         {
-            String address = IPAddress.Broadcast.ToString();
-            sender.Connect(address, ServerPort);
+            sender.Connect(ServerAdress, ServerPort);
         }
 
         // Envoi d'un message

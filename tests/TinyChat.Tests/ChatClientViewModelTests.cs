@@ -1,3 +1,7 @@
+using System;
+using System.Linq;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading.Tasks;
 using Xunit;
 
@@ -23,6 +27,32 @@ namespace TinyChat.Tests
             var viewModel = new ChatClientViewModel();
             Assert.Equal(expected, await viewModel.Listen(port));
             Assert.Equal(Connection.eListeningStatus.eNotListening, viewModel.ListeningStatus);
+        }
+
+        [Fact]
+        public async Task TwoCopiesChatOverLoopback()
+        {
+            Environment.SetEnvironmentVariable("TINYCHAT_SERVER_ADRESS", "127.0.0.1");
+            var probe = new UdpClient(0);
+            int port = ((IPEndPoint)probe.Client.LocalEndPoint).Port;
+            probe.Close();
+
+            var receiver = new ChatClientViewModel();
+            Task<string> listening = receiver.Listen(port.ToString());
+            var sender = new ChatClientViewModel();
+            Assert.Equal("", sender.Connect(port.ToString()));
+            Assert.Equal(Connection.eConnectionStatus.eConnected, sender.ConnectionStatus);
+            Assert.Equal("", sender.SendMessage("Bonjour"));
+            Assert.Equal("", sender.SendMessage("Salut"));
+
+            for (int i = 0; i < 50 && receiver.MessageHistory.Count < 2; i++)
+                await Task.Delay(100);
+            Assert.Equal(new[] { "Bonjour", "Salut" }, receiver.MessageHistory.Select(m => m.Content));
+            Assert.All(receiver.MessageHistory, m => Assert.Equal("127.0.0.1", m.Sender));
+
+            receiver.StopListening();
+            Assert.Same(listening, await Task.WhenAny(listening, Task.Delay(5000)));
+            Assert.Equal(Connection.eListeningStatus.eNotListening, receiver.ListeningStatus);
         }
     }
 }
