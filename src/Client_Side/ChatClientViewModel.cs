@@ -59,6 +59,10 @@ namespace TinyChat
             {
                 return "Port is out of range. Please enter a value between 0 and 65535";
             }
+            catch (System.Net.Sockets.SocketException e)
+            {
+                return e.Message;
+            }
             try
             {
                 ListeningStatus = Connection.eListeningStatus.eLIstening;
@@ -95,7 +99,7 @@ namespace TinyChat
             }
             catch (Exception e)
             {
-                if(e is System.Net.Sockets.SocketException || e is ObjectDisposedException)
+                if(e is System.Net.Sockets.SocketException || e is ObjectDisposedException || e is InvalidOperationException)
                 {
                     return e.Message;
                 }

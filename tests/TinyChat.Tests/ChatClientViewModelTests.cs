@@ -39,7 +39,9 @@ namespace TinyChat.Tests
 
             var receiver = new ChatClientViewModel();
             Task<string> listening = receiver.Listen(port.ToString());
+            Assert.NotEqual("", await new ChatClientViewModel().Listen(port.ToString()));
             var sender = new ChatClientViewModel();
+            Assert.NotEqual("", sender.SendMessage("Trop tôt"));
             Assert.Equal("", sender.Connect(port.ToString()));
             Assert.Equal(Connection.eConnectionStatus.eConnected, sender.ConnectionStatus);
             Assert.Equal("", sender.SendMessage("Bonjour"));
