@@ -38,7 +38,7 @@ namespace TinyChat
                 UdpReceiveResult data = await listener.ReceiveAsync();
                 return data;
             }
-            catch (System.Net.Sockets.SocketException)
+            catch (SocketException)
             {
                 listener.Close();
                 throw;
