@@ -35,8 +35,7 @@ namespace TinyChat
         {
             try
             {
-                UdpReceiveResult data = await listener.ReceiveAsync();
-                return data;
+                return await listener.ReceiveAsync();
             }
             catch (SocketException)
             {
